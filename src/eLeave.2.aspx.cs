@@ -3,6 +3,7 @@ using ADODB;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
+using Microsoft.VisualBasic.CompilerServices;
 
 partial class eLeave : System.Web.UI.Page
 {
@@ -331,8 +332,9 @@ partial class eLeave : System.Web.UI.Page
                 LoadgrdLeaveDetails2(grdLeaveDetails2, e);
             }
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            ProjectData.SetProjectError(ex);
             CatchErrors();
         }
     }
@@ -405,9 +407,63 @@ partial class eLeave : System.Web.UI.Page
                 drpTMinutes.SelectedIndex = 0;
             }
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            ProjectData.SetProjectError(ex);
             CatchErrors();
         }
+    }
+
+    // Column indexes of the Deduct and RowIndex cells of grdLeaveDetails.
+    protected int Deduct_C, RowIndex_C;
+
+    // The index of the header cell with that text.
+    private int GetConstant(string HeaderText, GridViewRowEventArgs e)
+    {
+        for (int i = 0; i <= e.Row.Cells.Count - 1; i++)
+        {
+            if (e.Row.Cells[i].Text == HeaderText)
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+
+    // One row per date from the first date to the second; no rows when either is empty.
+    private void LoadGrdDetails3(string DateFrom, string DateTo, GridView grdDetails)
+    {
+        DataTable dt = new DataTable();
+        dt.Columns.Add("Date");
+        if ((DateFrom != "") & (DateTo != ""))
+        {
+            for (DateTime dDate = Convert.ToDateTime(DateFrom); dDate <= Convert.ToDateTime(DateTo); dDate = dDate.AddDays(1))
+            {
+                dt.Rows.Add(dDate.ToString(Convert.ToString(Session["dtFormat"])));
+            }
+        }
+        grdDetails.DataSource = dt;
+        grdDetails.DataBind();
+    }
+
+    // The filing's line: the form's dates, with the days they span; no line while either is empty.
+    private void LoadGrid(bool isReload)
+    {
+        DataTable dt = new DataTable();
+        dt.Columns.Add("RowIndex");
+        dt.Columns.Add("Deduct");
+        dt.Columns.Add("DateFrom");
+        dt.Columns.Add("DateTo");
+        if ((txtDateFrom.Text != "") & (txtDateTo.Text != ""))
+        {
+            dt.Rows.Add(0, (Convert.ToDateTime(txtDateTo.Text) - Convert.ToDateTime(txtDateFrom.Text)).Days + 1, txtDateFrom.Text, txtDateTo.Text);
+        }
+        grdLeaveDetails.DataSource = dt;
+        grdLeaveDetails.DataBind();
+    }
+
+    private void LoadgrdLeaveDetails2(GridView grdLeaveDetails2, GridViewRowEventArgs e)
+    {
+        LoadGrdDetails3(((TextBox)e.Row.FindControl("txtDateFromGrd")).Text, ((TextBox)e.Row.FindControl("txtDateToGrd")).Text, grdLeaveDetails2);
     }
 }

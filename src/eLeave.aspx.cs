@@ -117,6 +117,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
                     }
                     catch (Exception ex)
                     {
+                        ProjectData.SetProjectError(ex);
                         // A lost session means the user is sent back to login rather than shown
                         // the SMTP error.
                         if (Session["Logged"] == null)
@@ -271,6 +272,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
         }
         catch (Exception e)
         {
+            ProjectData.SetProjectError(e);
             // Errors are reported through CatchErrors and the method returns whatever was found
             // before the failure.
             CatchErrors();
@@ -459,6 +461,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
 
         catch (Exception EX)
         {
+            ProjectData.SetProjectError(EX);
             CatchErrors();
         }
     }
@@ -531,6 +534,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
         }
         catch (Exception ex)
         {
+            ProjectData.SetProjectError(ex);
             CatchErrors();
         }
 
@@ -551,8 +555,8 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
             }
             else
             {
-                // The text comes from the VB Err object, which the runtime fills from the
-                // exception last caught in this request.
+                // The text comes from the VB Err object, which each catch block fills with
+                // ProjectData.SetProjectError before it calls here.
                 SendAlert("Error", Information.Err().Description + " at error number : " + Conversions.ToString(Information.Err().Number), "warning");
             }
         }
@@ -560,5 +564,92 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
         { }
         finally
         { }
+    }
+    protected string gServerName = ConfigurationManager.AppSettings["ServerName"];
+    protected string gDatabaseName = ConfigurationManager.AppSettings["DatabaseName"];
+    protected ADODB.Connection dbConn = new ADODB.Connection();
+    // The hour at which PM begins.
+    protected const int EmpCode_B = 12;
+    // Leave codes filed by the hour rather than by the day.
+    protected List<string> LeaveTypesUsingTime = new List<string> { "UT" };
+    protected List<string> WorkDays = new List<string>(ConfigurationManager.AppSettings["WorkDays"].Split(','));
+
+    protected void Page_Load(object sender, System.EventArgs e)
+    {
+        try
+        {
+            dbConn.Open("Data Source=" + gServerName + ";" + "Integrated Security=False;User ID=" + gDatabaseName + ";pwd=" + Session["eLeave"] + ";database=" + gDatabaseName + "");
+        }
+        catch (Exception ex)
+        {
+            ProjectData.SetProjectError(ex);
+            CatchErrors();
+        }
+    }
+
+    protected void Page_Unload(object sender, System.EventArgs e)
+    {
+        dbConn.Close();
+    }
+
+    // Runs new SQL through dbConn with its values as "?" parameters.
+    private Recordset ExecuteParams(string sql, params string[] values)
+    {
+        ADODB.Command cmd = new ADODB.Command();
+        cmd.ActiveConnection = dbConn;
+        cmd.CommandText = sql;
+        foreach (string value in values)
+        {
+            cmd.Parameters.Append(cmd.CreateParameter("", DataTypeEnum.adVarChar, ParameterDirectionEnum.adParamInput, 255, value));
+        }
+        object RecordsAffected;
+        object Params = Type.Missing;
+        return cmd.Execute(out RecordsAffected, ref Params, -1);
+    }
+
+    protected bool CheckHoliday(DateTime dDate)
+    {
+        return !ExecuteParams("SELECT HolidayDate FROM Holidays WHERE HolidayDate = ?", dDate.ToString("yyyy-MM-dd")).EOF;
+    }
+
+    // Puts the filing form's objects back to their first state before the modal opens.
+    private void InitObjs()
+    {
+        foreach (Label lbl in new Label[] { lblerrDateFrom, lblerrDateTo, lblInvalidTimeFrom, lblerrTimeTo, lblerrRemarks, lblerrFileUpload })
+        {
+            lbl.Visible = false;
+        }
+        dtpFrom.Visible = true;
+        dtpTo.Visible = true;
+    }
+
+    private void LoadDropDowns()
+    {
+        Recordset rst = ExecuteParams("EXEC sp_GetLeaveCodes ?", Session["EmpCode"].ToString());
+        drpTypesOfLeaves.Items.Clear();
+        drpTypesOfLeaves.Items.Add(new ListItem(""));
+        for (; !rst.EOF; rst.MoveNext())
+        {
+            drpTypesOfLeaves.Items.Add(new ListItem(Convert.ToString(rst.Fields["LeaveName"].Value), Convert.ToString(rst.Fields["LeaveCode"].Value)));
+        }
+    }
+
+    private void eLeaveLogs(string Action, string Biocode, string Remarks)
+    {
+        ExecuteParams("INSERT INTO eLeaveLogs (Action, Biocode, Remarks, LogTime) VALUES (?, ?, ?, CURRENT_TIMESTAMP)", Action, Biocode, Remarks);
+    }
+
+    private void SendAlert(string Title, string Text, string Icon)
+    {
+        ClientScript.RegisterStartupScript(this.GetType(), "Alert", "<script> swal(" + HttpUtility.JavaScriptStringEncode(Title, true) + ", " +
+            HttpUtility.JavaScriptStringEncode(Text, true) + ", " + HttpUtility.JavaScriptStringEncode(Icon, true) + ");</script>");
+    }
+
+    private void sendMail_SendCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
+    {
+        if (e.Error != null)
+        {
+            SendAlert("Error", e.Error.Message, "warning");
+        }
     }
 } //End of Class 
