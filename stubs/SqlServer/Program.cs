@@ -109,7 +109,7 @@ class Tds(NetworkStream stream)
         }
         catch (Exception e) when (e is NpgsqlException or ArgumentException)
         {
-            Error(18456, 14, "Login failed for user '" + user + "'. " + e.Message);
+            Error(18456, 14, "Login failed for user '" + user + "'. " + ((e as PostgresException)?.MessageText ?? e.Message));
             Done(0xFD, 0x02, 0);
             Send();
             return false;
@@ -220,7 +220,7 @@ class Tds(NetworkStream stream)
         catch (Exception e)
         {
             buffer.SetLength(0);
-            Error(50000, 16, e.Message);
+            Error(50000, 16, (e as PostgresException)?.MessageText ?? e.Message);
             Done(done, 0x02, 0);
         }
     }
