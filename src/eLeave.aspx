@@ -16,6 +16,7 @@
 </head>
 <body>
 <form id="form1" runat="server" class="container">
+    <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <h2>E-Leave System</h2>
     <div class="btn-group">
         <asp:Button ID="btnAdd" runat="server" Text="File Leave" CssClass="btn btn-primary" OnClick="btnAdd_Click" />
@@ -34,7 +35,7 @@
     </div>
 
     <div id="modFileLeave" class="modal fade"><div class="modal-dialog modal-lg"><div class="modal-content">
-        <div class="modal-header"><h4>File Leave</h4></div>
+        <div class="modal-header"><button type="button" class="close" data-dismiss="modal">&times;</button><h4>File Leave</h4></div>
         <div class="modal-body">
             <asp:HiddenField ID="AddFile" runat="server" />
             <p>Legend:
@@ -53,6 +54,8 @@
                 ML <asp:Label ID="lblML" runat="server" /> PL <asp:Label ID="lblPL" runat="server" />
                 SPL <asp:Label ID="lblSPL" runat="server" /> EMLL <asp:Label ID="lblEMLL" runat="server" />
                 MCW <asp:Label ID="lblMCW" runat="server" /></p>
+            <%-- The type's postback updates only this part, so the modal stays open. --%>
+            <asp:UpdatePanel ID="updTypesOfLeaves" runat="server"><ContentTemplate>
             <div class="form-group">Type of leave
                 <asp:DropDownList ID="drpTypesOfLeaves" runat="server" CssClass="form-control" AutoPostBack="true" OnSelectedIndexChanged="cmbLeave_SelectedIndexChanged" />
                 <asp:Label ID="lblerrTypesOfLeaves" runat="server" Visible="false" CssClass="text-danger" Text="Select a type of leave." />
@@ -61,6 +64,7 @@
                 <asp:Label ID="lblerrDateFrom" runat="server" Visible="false" CssClass="text-danger" Text="Invalid date." /></div>
             <div id="dtpTo" runat="server" class="form-group">To <asp:TextBox ID="txtDateTo" runat="server" CssClass="form-control" />
                 <asp:Label ID="lblerrDateTo" runat="server" Visible="false" CssClass="text-danger" Text="Invalid date." /></div>
+            </ContentTemplate></asp:UpdatePanel>
             <div class="form-group form-inline">Time
                 <asp:DropDownList ID="drpFHours" runat="server" CssClass="form-control" />:<asp:DropDownList ID="drpFMinutes" runat="server" CssClass="form-control" /> to
                 <asp:DropDownList ID="drpTHours" runat="server" CssClass="form-control" />:<asp:DropDownList ID="drpTMinutes" runat="server" CssClass="form-control" />
