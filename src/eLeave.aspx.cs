@@ -565,6 +565,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
         finally
         { }
     }
+
     protected string gServerName = ConfigurationManager.AppSettings["ServerName"];
     protected string gDatabaseName = ConfigurationManager.AppSettings["DatabaseName"];
     protected ADODB.Connection dbConn = new ADODB.Connection();

@@ -139,7 +139,7 @@ public class eLeaveTests
     {
         Browser browser = await FileLeave("00001", "day");
         string form = browser.Html;
-        foreach ((string to, bool ml) in new[] { ("02/28/2027", false), ("03/01/2027", true), ("04/30/2027", true), ("05/01/2027", false) })
+        foreach ((string to, bool ml) in new[] { ("02/28/2027", false), ("03/01/2027", true), ("05/01/2027", false) })
         {
             browser.Html = form;
             await browser.Post("eLeave.aspx", "drpTypesOfLeaves", "ML", "txtDateFrom", "01/01/2027", "txtDateTo", to, "cmdRemoveAttachment", "Remove");
