@@ -47,4 +47,7 @@ public class Browser
     public string Options(string id) => Regex.Match(Html, "id=\"" + id + "\"[^>]*>(.*?)</select>", RegexOptions.Singleline).Groups[1].Value;
 
     public string Selected(string id) => Regex.Match(Options(id), "selected=\"selected\" value=\"([^\"]*)\"").Groups[1].Value;
+
+    // The filing form's default hours, as HH:mm-HH:mm.
+    public string Hours() => Selected("drpFHours") + ":" + Selected("drpFMinutes") + "-" + Selected("drpTHours") + ":" + Selected("drpTMinutes");
 }

@@ -87,7 +87,7 @@ public class eLeaveTests
             Assert.DoesNotContain("id=\"dvLegend" + code + "\"", browser.Html);
         Assert.Equal(13, browser.Options("drpFHours").Split("<option").Length - 1);
         Assert.Equal(60, browser.Options("drpTMinutes").Split("<option").Length - 1);
-        Assert.Equal("08:00-18:00", browser.Selected("drpFHours") + ":" + browser.Selected("drpFMinutes") + "-" + browser.Selected("drpTHours") + ":" + browser.Selected("drpTMinutes"));
+        Assert.Equal("08:00-18:00", browser.Hours());
         Assert.Contains("id=\"lblOfficer1\">Endorsing Officer<", browser.Html);
         Assert.Contains("id=\"lblOfficer2\">Approving Officer<", browser.Html);
         Assert.Contains("<script> $('#modFileLeave').modal('show');</script>", browser.Html);
@@ -99,7 +99,7 @@ public class eLeaveTests
         foreach ((string biocode, string password, string hours) in new[] { ("00002", "flex", "06:00-16:36"), ("00003", "night", "06:00-15:00") })
         {
             Browser browser = await FileLeave(biocode, password);
-            Assert.Equal(hours, browser.Selected("drpFHours") + ":" + browser.Selected("drpFMinutes") + "-" + browser.Selected("drpTHours") + ":" + browser.Selected("drpTMinutes"));
+            Assert.Equal(hours, browser.Hours());
         }
     }
 
