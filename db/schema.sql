@@ -46,7 +46,7 @@ CREATE FUNCTION fn_Employee_FlexibleWorkingHour() RETURNS TABLE (biocode text, d
     SELECT Biocode, DesigCode FROM FlexibleWorkingHours
 $$ LANGUAGE sql;
 
-CREATE FUNCTION sp_CheckExistingLeave(pBiocode text, pDate date, pLeaveCode text)
+CREATE FUNCTION sp_CheckExistingLeave(pBiocode text, pDate date, pLeaveCode text, pRowID text DEFAULT NULL)
 RETURNS TABLE ("Date" date, "Leave" text, rowid int) AS $$
-    SELECT LeaveDate, LeaveCode, RowID FROM Leaves WHERE Biocode = pBiocode AND LeaveDate = pDate
+    SELECT LeaveDate, LeaveCode, RowID FROM Leaves WHERE Biocode = pBiocode AND LeaveDate = pDate AND RowID::text IS DISTINCT FROM pRowID
 $$ LANGUAGE sql;

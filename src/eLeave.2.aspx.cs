@@ -82,16 +82,15 @@ partial class eLeave : System.Web.UI.Page
         }
     }
 
-    protected string CheckMLOnGridview()
+    protected string CheckMLOnGridview(TextBox txtDateFrom, TextBox txtDateTo)
     {
         string strDaysCount = "";
         int iFinal;
         int NoOfDayLimit;
         int NoOfDayMinimum;
 
-        // This reads the page-level drpTypesOfLeaves and txtDateFrom/txtDateTo, not the per-row
-        // controls of the same names declared locally in grdLeaveDetails_RowDataBound, so the
-        // result reflects the page-level selection and dates.
+        // The dates are the row's own date boxes; the leave code is the page-level selection,
+        // since the row's list has none selected while it binds.
         string cboLeave = drpTypesOfLeaves.SelectedValue;
 
         // Bounds per leave code, both inclusive: ML 60..120 days, MCW 0..60, and any other code
@@ -142,7 +141,7 @@ partial class eLeave : System.Web.UI.Page
         Recordset rstBio;
         string strCommand;
         object recordsAffected;
-        System.Data.SqlClient.SqlConnection dbConnection = new System.Data.SqlClient.SqlConnection("Data Source=" + gServerName + ";" + "Integrated Security=False;User ID=" + gDatabaseName + ";pwd=" + Session["eLeave"] + ";database=" + gDatabaseName + "");
+        using System.Data.SqlClient.SqlConnection dbConnection = new System.Data.SqlClient.SqlConnection("Data Source=" + gServerName + ";" + "Integrated Security=False;User ID=" + gDatabaseName + ";pwd=" + Session["eLeave"] + ";database=" + gDatabaseName + "");
         SqlCommand dbCommand = new SqlCommand();
         rstBio = new Recordset();
 
@@ -234,7 +233,7 @@ partial class eLeave : System.Web.UI.Page
                 string strCommand;
                 object recordsAffected;
 
-                System.Data.SqlClient.SqlConnection dbConnection = new System.Data.SqlClient.SqlConnection("Data Source=" + gServerName + ";" + "Integrated Security=False;User ID=" + gDatabaseName + ";pwd=" + Session["eLeave"] + ";database=" + gDatabaseName + "");
+                using System.Data.SqlClient.SqlConnection dbConnection = new System.Data.SqlClient.SqlConnection("Data Source=" + gServerName + ";" + "Integrated Security=False;User ID=" + gDatabaseName + ";pwd=" + Session["eLeave"] + ";database=" + gDatabaseName + "");
                 SqlCommand dbCommand = new SqlCommand();
                 rstBio = new ADODB.Recordset();
 
@@ -247,7 +246,7 @@ partial class eLeave : System.Web.UI.Page
                 dbCommand.Connection = dbConnection;
                 dbCommand.Parameters.AddWithValue("@EmpCode", Session["EmpCode"].ToString());
 
-                SqlDataReader myReader = dbCommand.ExecuteReader();
+                using SqlDataReader myReader = dbCommand.ExecuteReader();
                 if (myReader.HasRows == true)
                 {
                     drpTypesOfLeaves.DataSource = myReader;
@@ -261,7 +260,7 @@ partial class eLeave : System.Web.UI.Page
                 drpTypesOfLeaves.Items.Insert(0, new ListItem(""));
 
                 // The reader must be closed before anything else uses this connection; the
-                // connection itself is not closed here.
+                // connection is closed when the row's setup ends.
                 myReader.Close();
 
                 if ((txtDateFrom.Text != "") & (txtDateTo.Text != ""))
@@ -269,7 +268,7 @@ partial class eLeave : System.Web.UI.Page
                     // The ML option is only removed when the range check fails and the ML legend
                     // is already visible, so Legend() has to run before the grid binds for this to
                     // take effect.
-                    String MMDD_Checking = CheckMLOnGridview();
+                    String MMDD_Checking = CheckMLOnGridview(txtDateFrom, txtDateTo);
 
                     if ((MMDD_Checking != "") & dvLegendML.Visible)
                     {
@@ -449,17 +448,25 @@ partial class eLeave : System.Web.UI.Page
     // The filing's line: the form's dates, with the days they span; no line while either is empty.
     private void LoadGrid(bool isReload)
     {
-        DataTable dt = new DataTable();
-        dt.Columns.Add("RowIndex");
-        dt.Columns.Add("Deduct");
-        dt.Columns.Add("DateFrom");
-        dt.Columns.Add("DateTo");
-        if ((txtDateFrom.Text != "") & (txtDateTo.Text != ""))
+        try
         {
-            dt.Rows.Add(0, (Convert.ToDateTime(txtDateTo.Text) - Convert.ToDateTime(txtDateFrom.Text)).Days + 1, txtDateFrom.Text, txtDateTo.Text);
+            DataTable dt = new DataTable();
+            dt.Columns.Add("RowIndex");
+            dt.Columns.Add("Deduct");
+            dt.Columns.Add("DateFrom");
+            dt.Columns.Add("DateTo");
+            if ((txtDateFrom.Text != "") & (txtDateTo.Text != ""))
+            {
+                dt.Rows.Add(0, (Convert.ToDateTime(txtDateTo.Text) - Convert.ToDateTime(txtDateFrom.Text)).Days + 1, txtDateFrom.Text, txtDateTo.Text);
+            }
+            grdLeaveDetails.DataSource = dt;
+            grdLeaveDetails.DataBind();
         }
-        grdLeaveDetails.DataSource = dt;
-        grdLeaveDetails.DataBind();
+        catch (Exception ex)
+        {
+            ProjectData.SetProjectError(ex);
+            CatchErrors();
+        }
     }
 
     private void LoadgrdLeaveDetails2(GridView grdLeaveDetails2, GridViewRowEventArgs e)

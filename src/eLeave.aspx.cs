@@ -133,6 +133,8 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
                     }
                 }
             }
+            Msg.Dispose();
+            SmtpMail.Dispose();
         }
 
         // This runs even when no mail was sent, so the balance block never stays visible on the
@@ -198,11 +200,11 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
                     AddDate_PM = Convert.ToDateTime(FromDate + " " + existingTimeTo).ToString("HH:mm");
                 }
 
-                // When amending, the row being edited is excluded so it is not reported as its own
-                // duplicate.
+                // When amending, the row being edited is passed as a fourth argument, which the
+                // procedure leaves out so it is not reported as its own duplicate.
                 if (Session["Amend"]+"" == "1")
                 {
-                    WhereStat = " WHERE NOT RowID = ?";
+                    WhereStat = ", ?";
                 }
                 LeaveCode = drpTypesOfLeaves.SelectedValue;
             }
@@ -213,9 +215,8 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
             }
 
             Query_ = "EXEC sp_CheckExistingLeave ?, ?, ?";
-            // The WHERE text follows the EXEC, so the RowID placeholder comes fourth. Its
-            // parameter must be appended last and only when WhereStat is set, or the placeholders
-            // and values fall out of step.
+            // The RowID placeholder comes fourth. Its parameter must be appended last and only
+            // when WhereStat is set, or the placeholders and values fall out of step.
             Query_ += WhereStat;
 
             ADODB.Command cmd = new ADODB.Command();
@@ -250,6 +251,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
                     rs.MoveNext();
                 }
             }
+            rs.Close();
 
             if (CheckExistingLeave == true)
             {

@@ -132,6 +132,8 @@ public class eLeaveTests
         Assert.Matches("<td>01/04/2027</td>\\s*</tr><tr>\\s*<td>01/05/2027</td>\\s*</tr><tr>\\s*<td>01/06/2027</td>\\s*</tr>\\s*</table>", browser.Html);
         Assert.Contains("<script> removeAttachment();</script>", browser.Html);
         Assert.Contains("<script> $('#modFileLeave').modal('show');</script>", browser.Html);
+        await browser.Post("eLeave.aspx", "txtDateFrom", "01/04/2027", "txtDateTo", "01/35/2027", "cmdRemoveAttachment", "Remove");
+        Assert.Contains("swal(\"Error\", \"String was not recognized as a valid DateTime.", browser.Html);
     }
 
     [Fact]

@@ -65,6 +65,11 @@ namespace ADODB
         {
             position++;
         }
+
+        public void Close()
+        {
+            Rows.Clear();
+        }
     }
 
     public class Parameter

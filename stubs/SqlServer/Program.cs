@@ -170,12 +170,12 @@ class Tds(NetworkStream stream)
         Execute(sql, values.Skip(2).ToList(), 0xFE);
     }
 
-    // T-SQL's EXEC [name] args [WHERE ...] becomes SELECT * FROM name(args) [WHERE ...].
+    // T-SQL's EXEC [name] args becomes SELECT * FROM name(args).
     void Execute(string sql, List<string> values, byte done)
     {
-        Match exec = Regex.Match(sql, @"^\s*EXEC\s+\[?(\w+)\]?(.*?)(\s+WHERE\s.*)?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        Match exec = Regex.Match(sql, @"^\s*EXEC\s+\[?(\w+)\]?(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         if (exec.Success)
-            sql = "SELECT * FROM " + exec.Groups[1].Value + "(" + exec.Groups[2].Value + ")" + exec.Groups[3].Value;
+            sql = "SELECT * FROM " + exec.Groups[1].Value + "(" + exec.Groups[2].Value + ")";
         try
         {
             using NpgsqlCommand command = new NpgsqlCommand(sql, pg);
