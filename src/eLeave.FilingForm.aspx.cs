@@ -85,7 +85,7 @@ partial class eLeave : System.Web.UI.Page
     protected string CheckMLOnGridview(TextBox txtDateFrom, TextBox txtDateTo)
     {
         string strDaysCount = "";
-        int iFinal;
+        int iDays;
         int NoOfDayLimit;
         int NoOfDayMinimum;
 
@@ -118,13 +118,13 @@ partial class eLeave : System.Web.UI.Page
         // parsed, formatted with the session's dtFormat and parsed again, so that format has to
         // round-trip through Convert.ToDateTime or this throws.
         TimeSpan dtCount = (Convert.ToDateTime(Convert.ToDateTime(txtDateTo.Text).ToString(dtFormat)).AddDays(double.Parse("1"))) - Convert.ToDateTime(Convert.ToDateTime(txtDateFrom.Text).ToString(dtFormat));
-        iFinal = dtCount.Days;
+        iDays = dtCount.Days;
 
-        if (iFinal < NoOfDayMinimum)
+        if (iDays < NoOfDayMinimum)
         {
             strDaysCount = "MinDays";
         }
-        else if ((iFinal > NoOfDayLimit))
+        else if ((iDays > NoOfDayLimit))
         {
             strDaysCount = "MaxDays";
         }
@@ -211,16 +211,16 @@ partial class eLeave : System.Web.UI.Page
             // after the header, so they reuse these values.
             if ((e.Row.RowType == DataControlRowType.Header))
             {
-                Deduct_C = GetConstant("Deduct", e);
-                RowIndex_C = GetConstant("RowIndex", e);
+                DeductColumn = GetColumnIndex("Deduct", e);
+                RowIndexColumn = GetColumnIndex("RowIndex", e);
             }
 
             // Deduct and RowIndex cells are hidden in both header and data rows so the columns
             // stay aligned.
             if ((e.Row.RowType == DataControlRowType.DataRow) | (e.Row.RowType == DataControlRowType.Header))
             {
-                e.Row.Cells[Deduct_C].Visible = false;
-                e.Row.Cells[RowIndex_C].Visible = false;
+                e.Row.Cells[DeductColumn].Visible = false;
+                e.Row.Cells[RowIndexColumn].Visible = false;
             }
 
             if (e.Row.RowType == DataControlRowType.DataRow)
@@ -268,9 +268,9 @@ partial class eLeave : System.Web.UI.Page
                     // The ML option is only removed when the range check fails and the ML legend
                     // is already visible, so Legend() has to run before the grid binds for this to
                     // take effect.
-                    String MMDD_Checking = CheckMLOnGridview(txtDateFrom, txtDateTo);
+                    String MLDaysCheck = CheckMLOnGridview(txtDateFrom, txtDateTo);
 
-                    if ((MMDD_Checking != "") & dvLegendML.Visible)
+                    if ((MLDaysCheck != "") & dvLegendML.Visible)
                     {
                         drpTypesOfLeaves.Items.Remove("ML");
                     }
@@ -414,10 +414,10 @@ partial class eLeave : System.Web.UI.Page
     }
 
     // Column indexes of the Deduct and RowIndex cells of grdLeaveDetails.
-    protected int Deduct_C, RowIndex_C;
+    protected int DeductColumn, RowIndexColumn;
 
     // The index of the header cell with that text.
-    private int GetConstant(string HeaderText, GridViewRowEventArgs e)
+    private int GetColumnIndex(string HeaderText, GridViewRowEventArgs e)
     {
         for (int i = 0; i <= e.Row.Cells.Count - 1; i++)
         {

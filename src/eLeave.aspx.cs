@@ -164,7 +164,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
             dt.Columns.Add(new DataColumn("Date", typeof(string)));
             dt.Columns.Add(new DataColumn("Leave", typeof(string)));
 
-            string WhereStat = null;
+            string RowIDArg = null;
             // An empty NewDate means the check comes from the filing form. Otherwise a single
             // generated date is checked with the leave code kept in ViewState.
             if (NewDate == "")        // FROM DTP
@@ -177,7 +177,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
                     existingTimeTo = drpTHours.SelectedValue + ":" + drpTMinutes.SelectedValue;
 
                     //Get AM/PM in Time
-                    if (Convert.ToDateTime(txtDateFrom.Text + " " + existingTimeFrom).Hour < EmpCode_B) //Converter > Less Than 12
+                    if (Convert.ToDateTime(txtDateFrom.Text + " " + existingTimeFrom).Hour < NoonHour) //Converter > Less Than 12
                     {
                         temp_existingAM = "AM";
                     }
@@ -187,7 +187,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
                     }
 
                     //Get AM/PM in Time
-                    if (Convert.ToDateTime(FromDate + " " + existingTimeTo).Hour < EmpCode_B) //Converter > Less Than 12
+                    if (Convert.ToDateTime(FromDate + " " + existingTimeTo).Hour < NoonHour) //Converter > Less Than 12
                     {
                         temp_existingPM = "AM";
                     }
@@ -204,7 +204,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
                 // procedure leaves out so it is not reported as its own duplicate.
                 if (Session["Amend"]+"" == "1")
                 {
-                    WhereStat = ", ?";
+                    RowIDArg = ", ?";
                 }
                 LeaveCode = drpTypesOfLeaves.SelectedValue;
             }
@@ -216,8 +216,8 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
 
             Query_ = "EXEC sp_CheckExistingLeave ?, ?, ?";
             // The RowID placeholder comes fourth. Its parameter must be appended last and only
-            // when WhereStat is set, or the placeholders and values fall out of step.
-            Query_ += WhereStat;
+            // when RowIDArg is set, or the placeholders and values fall out of step.
+            Query_ += RowIDArg;
 
             ADODB.Command cmd = new ADODB.Command();
             cmd.ActiveConnection = dbConn;
@@ -225,7 +225,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
             cmd.Parameters.Append(cmd.CreateParameter("Biocode", DataTypeEnum.adVarChar, ParameterDirectionEnum.adParamInput, 255, Session["Biocode"].ToString()));
             cmd.Parameters.Append(cmd.CreateParameter("Date", DataTypeEnum.adVarChar, ParameterDirectionEnum.adParamInput, 255, FromDate + ""));
             cmd.Parameters.Append(cmd.CreateParameter("LeaveCode", DataTypeEnum.adVarChar, ParameterDirectionEnum.adParamInput, 255, LeaveCode + ""));
-            if (WhereStat != null)
+            if (RowIDArg != null)
             {
                 cmd.Parameters.Append(cmd.CreateParameter("RowID", DataTypeEnum.adVarChar, ParameterDirectionEnum.adParamInput, 255, Conversions.ToString(this.ViewState["pRowID"]) + ""));
             }
@@ -572,7 +572,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
     protected string gDatabaseName = ConfigurationManager.AppSettings["DatabaseName"];
     protected ADODB.Connection dbConn = new ADODB.Connection();
     // The hour at which PM begins.
-    protected const int EmpCode_B = 12;
+    protected const int NoonHour = 12;
     // Leave codes filed by the hour rather than by the day.
     protected List<string> LeaveTypesUsingTime = new List<string> { "UT" };
     protected List<string> WorkDays = new List<string>(ConfigurationManager.AppSettings["WorkDays"].Split(','));
