@@ -4,15 +4,12 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using ADODB;
-using System.Data.SqlClient;
 using System.Net;
 using System.Net.Mail;
 using System.Text;
 using System.IO;
-using System.Reflection;
 using System.Collections.Generic;
 using System.Configuration;
-using System.Data.OleDb;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
@@ -26,12 +23,9 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
         StringWriter sw = new StringWriter(sb);
         htw = new HtmlTextWriter(sw);
 
-        System.Web.UI.WebControls.Panel ForMailing = panEmailMsg;
-        Panel PanelMailing = ForMailing;
-
         // The panel is normally hidden; its display style is removed so that the rendered HTML is
         // visible in the mail body.
-        PanelMailing.Style.Remove("display");
+        panEmailMsg.Style.Remove("display");
         // The signature area is hidden and emptied so that only the footer built below signs the
         // mail.
         dvSignature.Style.Add("display", "none");
@@ -39,8 +33,8 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
         // The leave balance goes only into mails that are not for the filer. It is hidden again at
         // the end so the page itself does not show it.
         if (!isFiller) EmailLeaveBalance.Style.Add("display", "inline");
-        PanelMailing.RenderControl(htw);
-        sBody = sw.ToString() ;
+        panEmailMsg.RenderControl(htw);
+        sBody = sw.ToString();
 
         string gMessage;
 
@@ -79,20 +73,17 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
             // The sender address doubles as the SMTP user name, so the From address and the login
             // must stay the same account.
             Msg.From = new System.Net.Mail.MailAddress(Session["MailFrom"].ToString());
-            Msg.IsBodyHtml = true;
             Msg.Priority = MailPriority.High;
             Msg.To.Add(SendToEmail);
             LoginInfo = new NetworkCredential();
             LoginInfo.UserName = Session["MailFrom"].ToString();
             LoginInfo.Password = Session["MailPass"].ToString();
-            SmtpClient SmtpMail = new SmtpClient();
-            SmtpMail = new SmtpClient(Session["EmailSVR"].ToString());
+            SmtpClient SmtpMail = new SmtpClient(Session["EmailSVR"].ToString());
             SmtpMail.UseDefaultCredentials = true;
             SmtpMail.Credentials = LoginInfo;
             SmtpMail.DeliveryMethod = SmtpDeliveryMethod.Network;
 
-            string[] EmailPorts = { };
-            EmailPorts = Session["MailPorts"].ToString().Split(';');
+            string[] EmailPorts = Session["MailPorts"].ToString().Split(';');
             string EmailPort = null;
 
             // Each port in the semicolon list is tried in order; the loop stops at the first
@@ -100,7 +91,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
             // skipped.
             for (int i = 0; i <= Information.UBound(EmailPorts, 1); i++)
             {
-                EmailPort = EmailPorts[i].ToString();
+                EmailPort = EmailPorts[i];
 
                 if (Strings.Trim(EmailPort) != "")
                 {
@@ -148,18 +139,17 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
     {
         bool CheckExistingLeave = false;
 
-        string temp_existingAM, AddDate_AM, existingTimeFrom, AddTimeFrom, FromDate, ToDate, Query_;
+        string temp_existingAM, AddDate_AM, existingTimeFrom, FromDate, Query_;
         string existingTimeTo, AddDate_PM, temp_existingPM;
         string LeaveCode;
         DataTable dt = new DataTable();
         DataRow drow = null;
-        Recordset rs = new Recordset();
+        Recordset rs;
         DataTable DistinctDT;
 
         try
         {
             FromDate = null;
-            ToDate = null;
 
             dt.Columns.Add(new DataColumn("Date", typeof(string)));
             dt.Columns.Add(new DataColumn("Leave", typeof(string)));
@@ -196,7 +186,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
                         temp_existingPM = "PM";
                     }
 
-                    AddDate_AM = Convert.ToDateTime(txtDateFrom.Text + " " + existingTimeFrom).ToString("HH:mm"); ;
+                    AddDate_AM = Convert.ToDateTime(txtDateFrom.Text + " " + existingTimeFrom).ToString("HH:mm");
                     AddDate_PM = Convert.ToDateTime(FromDate + " " + existingTimeTo).ToString("HH:mm");
                 }
 
@@ -386,12 +376,12 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
         {
             // The form state is reset before the modal opens so values from an earlier filing or
             // amendment do not carry over.
-            this.ViewState["Generated"] = (object)false;
+            this.ViewState["Generated"] = false;
             this.ViewState["pEdit"] = 0;
-            this.ViewState["Mode"] = (object)"DtaEntry";
+            this.ViewState["Mode"] = "DtaEntry";
             Session["LeaveStatus"] = "PENDING";
 
-            AddFile.Value = Conversions.ToString(1);
+            AddFile.Value = "1";
 
             LoadDropDowns();
             InitObjs();
@@ -411,7 +401,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
 
             //Init Object Values
             drpTypesOfLeaves.SelectedIndex = 0;
-            lblLeaveConsumed.Text = Conversions.ToString(0);
+            lblLeaveConsumed.Text = "0";
             txtDateFrom.Text = "";
             txtDateTo.Text = "";
             lblFileUploaded.Text = "";
@@ -421,11 +411,9 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
             // With both dates empty, the detail grid is reloaded for an empty range.
             LoadGrdDetails3(txtDateFrom.Text, txtDateTo.Text, grdLeaveDetails3);
             //Disable Reason by default
-            DropDownList Drp = drpReason;
             // Reasons stay empty and disabled until a leave type fills them.
-            Drp.Items.Clear();
-            Drp.Enabled = false;
-            Drp = null;
+            drpReason.Items.Clear();
+            drpReason.Enabled = false;
 
             drpWithLunchBreak.SelectedIndex = 0;
 
@@ -563,8 +551,6 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
             }
         }
         catch (Exception e)
-        { }
-        finally
         { }
     }
 
