@@ -117,7 +117,7 @@ partial class eLeave : System.Web.UI.Page
         // so 1 Jan to 1 Jan counts as 1 and 1 Jan to 30 Apr (non-leap) counts as 120. Each date is
         // parsed, formatted with the session's dtFormat and parsed again, so that format has to
         // round-trip through Convert.ToDateTime or this throws.
-        TimeSpan dtCount = (Convert.ToDateTime(Convert.ToDateTime(txtDateTo.Text).ToString(dtFormat)).AddDays(double.Parse("1"))) - Convert.ToDateTime(Convert.ToDateTime(txtDateFrom.Text).ToString(dtFormat));
+        TimeSpan dtCount = (Convert.ToDateTime(Convert.ToDateTime(txtDateTo.Text).ToString(dtFormat)).AddDays(1)) - Convert.ToDateTime(Convert.ToDateTime(txtDateFrom.Text).ToString(dtFormat));
         iDays = dtCount.Days;
 
         if (iDays < NoOfDayMinimum)
@@ -141,11 +141,6 @@ partial class eLeave : System.Web.UI.Page
         Recordset rstBio;
         string strCommand;
         object recordsAffected;
-        using System.Data.SqlClient.SqlConnection dbConnection = new System.Data.SqlClient.SqlConnection("Data Source=" + gServerName + ";" + "Integrated Security=False;User ID=" + gDatabaseName + ";pwd=" + Session["eLeave"] + ";database=" + gDatabaseName + "");
-        SqlCommand dbCommand = new SqlCommand();
-        rstBio = new Recordset();
-
-        dbConnection.Open();
         strCommand = "EXEC sp_GetLeaveCodes '" + Session["EmpCode"].ToString().Replace("'", "''") + "'";
 
         rstBio = dbConn.Execute(strCommand, out recordsAffected, -1);
@@ -235,7 +230,6 @@ partial class eLeave : System.Web.UI.Page
 
                 using System.Data.SqlClient.SqlConnection dbConnection = new System.Data.SqlClient.SqlConnection("Data Source=" + gServerName + ";" + "Integrated Security=False;User ID=" + gDatabaseName + ";pwd=" + Session["eLeave"] + ";database=" + gDatabaseName + "");
                 SqlCommand dbCommand = new SqlCommand();
-                rstBio = new ADODB.Recordset();
 
                 dbConnection.Open();
 
@@ -348,7 +342,7 @@ partial class eLeave : System.Web.UI.Page
 
             String strCommand = "";
             object recordsAffected;
-            Recordset rst = new Recordset();
+            Recordset rst;
             strCommand = "EXEC [sp_Time] '" + Convert.ToString(Session["Biocode"]).Replace("'", "''") + "'";
             rst = dbConn.Execute(strCommand, out recordsAffected, -1);
 
@@ -359,14 +353,14 @@ partial class eLeave : System.Web.UI.Page
                 // below.
                 for (int iHour = Convert.ToInt32(rst.Fields["From"].Value); iHour <= Convert.ToInt32(rst.Fields["To"].Value); iHour += 1)
                 {
-                    drpFHours.Items.Add(new ListItem((iHour.ToString().Length == 2 ? "" + Convert.ToString(iHour) : "0" + Convert.ToString(iHour))));
-                    drpTHours.Items.Add(new ListItem((iHour.ToString().Length == 2 ? "" + Convert.ToString(iHour) : "0" + Convert.ToString(iHour))));
+                    drpFHours.Items.Add(new ListItem((iHour.ToString().Length == 2 ? Convert.ToString(iHour) : "0" + Convert.ToString(iHour))));
+                    drpTHours.Items.Add(new ListItem((iHour.ToString().Length == 2 ? Convert.ToString(iHour) : "0" + Convert.ToString(iHour))));
                 }
 
                 for (int iMinutes = 0; iMinutes <= 59; iMinutes += 1)
                 {
-                    drpFMinutes.Items.Add(new ListItem((iMinutes.ToString().Length == 2 ? "" + Convert.ToString(iMinutes) : "0" + Convert.ToString(iMinutes))));
-                    drpTMinutes.Items.Add(new ListItem((iMinutes.ToString().Length == 2 ? "" + Convert.ToString(iMinutes) : "0" + Convert.ToString(iMinutes))));
+                    drpFMinutes.Items.Add(new ListItem((iMinutes.ToString().Length == 2 ? Convert.ToString(iMinutes) : "0" + Convert.ToString(iMinutes))));
+                    drpTMinutes.Items.Add(new ListItem((iMinutes.ToString().Length == 2 ? Convert.ToString(iMinutes) : "0" + Convert.ToString(iMinutes))));
                 }
                 
                 // NightShift is only refreshed when [sp_Time] returns a row; otherwise the value
