@@ -14,7 +14,7 @@ using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 {
-    private void MailMessenger(string gEmailSubj, string SendToEmail, bool isFiller = false)
+    private void MailMessenger(string gEmailSubj, string SendToEmail, bool isFiler = false)
     {
         string sBody;
         HtmlTextWriter htw;
@@ -32,7 +32,7 @@ public partial class eLeave : System.Web.UI.Page, System.Web.SessionState.IRequi
         dvSignature.Controls.Clear();
         // The leave balance goes only into mails that are not for the filer. It is hidden again at
         // the end so the page itself does not show it.
-        if (!isFiller) EmailLeaveBalance.Style.Add("display", "inline");
+        if (!isFiler) EmailLeaveBalance.Style.Add("display", "inline");
         panEmailMsg.RenderControl(htw);
         sBody = sw.ToString();
 
